@@ -5,7 +5,6 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using Utilities.Exceptions;
-using Utilities.Processes;
 using Newtonsoft.Json;
 
 namespace Utilities.Http

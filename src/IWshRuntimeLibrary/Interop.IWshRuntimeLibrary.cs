@@ -11,6 +11,27 @@ namespace IWshRuntimeLibrary
     #pragma warning disable 1591
 
     /// <summary>
+    /// WshShell
+    /// </summary>
+    [System.Runtime.InteropServices.TypeIdentifierAttribute()]
+    [System.Runtime.InteropServices.GuidAttribute("41904400-BE18-11D3-A28B-00104BD35090")]
+    [System.Runtime.InteropServices.ComImportAttribute()]
+    [System.Runtime.InteropServices.CoClassAttribute(typeof(object))]
+    public interface WshShell
+    {
+        // The vtable slots of SpecialFolders, Environment, Run and Popup, which are not called.
+        void _VtblGap1_4();
+
+        /// <summary>
+        /// CreateShortcut Method
+        /// </summary>
+        [System.Runtime.InteropServices.DispIdAttribute(1002)]
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
+        object CreateShortcut([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string PathLink);
+    }
+
+    /// <summary>
     /// IWshShortcut
     /// </summary>
     [System.Reflection.DefaultMember("FullName")]
@@ -69,6 +90,9 @@ namespace IWshRuntimeLibrary
             set;
         }
         
+        // The vtable slots of Hotkey, IconLocation and RelativePath, which are not called.
+        void _VtblGap1_5();
+
         /// <summary>
         /// TargetPath Property
         /// </summary>
@@ -87,6 +111,9 @@ namespace IWshRuntimeLibrary
             set;
         }
         
+        // The vtable slots of WindowStyle, which are not called.
+        void _VtblGap2_2();
+
         /// <summary>
         /// WorkingDirectory Property
         /// </summary>
@@ -105,6 +132,9 @@ namespace IWshRuntimeLibrary
             set;
         }
         
+        // The vtable slots of Load, which are not called.
+        void _VtblGap3_1();
+
         /// <summary>
         /// Save Method
         /// </summary>
