@@ -70,8 +70,9 @@ namespace Utilities.SQS
             {
                 Uri uri = new Uri(s3Uri);
 
-                // AbsolutePath stays percent-encoded, so a key with a space comes back as "%20".
-                string objectKey = uri.AbsolutePath;
+                // AbsolutePath stays percent-encoded, so it is unescaped to give back a key with a
+                // space or an accent as PutToS3 wrote it.
+                string objectKey = Uri.UnescapeDataString(uri.AbsolutePath);
                 if (objectKey.StartsWith("/"))
                 {
                     objectKey = objectKey.Substring(1);
