@@ -51,6 +51,9 @@ namespace Backoffice
                 try
                 {
                     var requestLine = ReadLine(stream).Split(' ');
+                    // A connection that sends nothing, such as stubs/run's check that this answers.
+                    if (requestLine.Length < 3)
+                        return;
                     var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
                     for (var line = ReadLine(stream); line != ""; line = ReadLine(stream))
                         headers[line.Substring(0, line.IndexOf(':'))] = line.Substring(line.IndexOf(':') + 1).Trim();
