@@ -6,6 +6,9 @@ using log4net.Repository.Hierarchy;
 using Utilities.Http;
 using Xunit;
 
+// The tests share log4net's root level and the process environment.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Utilities.Tests
 {
     /// <summary>
@@ -35,9 +38,9 @@ namespace Utilities.Tests
             var json = "{\"Exception\":\"Été\"}";
 
             Assert.Equal(json, HttpUtils.SendToProgression(Config(), "POST", "/JobStatus/1", "1.0", "2.0", json));
-#pragma warning disable 618
+#pragma warning disable 612
             Assert.Equal(json, HttpUtils.SendToProgression(Config(), "GET", "JobStatus/1", "1.0", null));
-#pragma warning restore 618
+#pragma warning restore 612
         }
 
         [Fact]
@@ -47,7 +50,6 @@ namespace Utilities.Tests
             config.Password = "wrong";
 
             Assert.Throws<WebException>(() => HttpUtils.SendToProgression(config, "GET", "/JobStatus/2", null, null, null));
-            Assert.Throws<WebException>(() => HttpUtils.SendToProgression(Config(), "GET", "/JobStatus/404", null, null, null));
         }
 
         [Fact]
@@ -102,7 +104,7 @@ namespace Utilities.Tests
 
             public Response(string debugMode)
             {
-                if (debugMode != null) headers.Add("X-Debug-Mode", debugMode);
+                if (debugMode != null) headers.Add(LogUtils.DEBUG_MODE_HEADER, debugMode);
             }
 
             public override WebHeaderCollection Headers

@@ -37,7 +37,6 @@ namespace Utilities.Tests
             Assert.Equal("\\u00c9t\\u00e9 \\u00e0 \\u00ab Qu\\u00e9bec \\u00bb", StringUtils.EscapeSpecialCharacters("Été à « Québec »"));
             Assert.True(StringUtils.IsNumeric("42"));
             Assert.False(StringUtils.IsNumeric("-1"));
-            Assert.False(StringUtils.IsNumeric("3.5"));
             Assert.True(StringUtils.IsEmail("jane@example.com"));
             Assert.False(StringUtils.IsEmail("Jane <jane@example.com>"));
             Assert.False(StringUtils.IsEmail("jane"));

@@ -7,6 +7,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Utilities;
+using Utilities.Http;
 
 namespace Backoffice
 {
@@ -65,7 +66,7 @@ namespace Backoffice
                     var responseHeaders = new Dictionary<string, string>();
                     string responseBody;
                     var status = Handle(requestLine[0], requestLine[1], headers, Encoding.UTF8.GetString(body), responseHeaders, out responseBody);
-                    responseHeaders["X-Debug-Mode"] = _debug ? "true" : "false";
+                    responseHeaders[LogUtils.DEBUG_MODE_HEADER] = _debug ? "true" : "false";
                     responseHeaders["Connection"] = "close";
 
                     var reply = new StringBuilder(string.Format("HTTP/1.1 {0} {1}\r\n", (int)status, status));
@@ -123,7 +124,7 @@ namespace Backoffice
             {
                 var passKey = Guid.NewGuid().ToString();
                 lock (passKeys) passKeys.Add(passKey);
-                response["X-Progression-PassKey"] = passKey;
+                response[ProgressionResponseHeadersProcessor.PASSKEY_HEADER] = passKey;
                 responseBody = "{}";
                 return HttpStatusCode.OK;
             }
@@ -164,7 +165,7 @@ namespace Backoffice
             if (credentials == _username + ":" + _password)
                 return true;
             lock (passKeys)
-                return credentials == _username && headers.TryGetValue("X-Progression-PassKey", out passKey) && passKeys.Contains(passKey);
+                return credentials == _username && headers.TryGetValue(ProgressionResponseHeadersProcessor.PASSKEY_HEADER, out passKey) && passKeys.Contains(passKey);
         }
     }
 }
