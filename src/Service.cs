@@ -24,6 +24,10 @@ namespace Utilities
 
 
             ServiceController service = new ServiceController(serviceName);
+            // A Running service is left as it is, as Stop leaves one that is not Running.
+            if (service.Status == ServiceControllerStatus.Running)
+                return;
+
             TimeSpan timeout = TimeSpan.FromMilliseconds(TIMEOUT);
             service.Start();
             // WaitForStatus throws System.ServiceProcess.TimeoutException if Running is not

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Amazon.Runtime;
 using Amazon.S3;
 using Amazon.SQS.Model;
 using Utilities.Http;
@@ -90,6 +91,27 @@ namespace Utilities.Tests
             var messages = Receive(queueUrl, 12);
             Assert.Equal(Enumerable.Range(0, 12), messages.Select(m => (int)JSonConverter.ConvertJSonToObject<dynamic>(m.Body).Id).OrderBy(i => i));
             Assert.All(messages, m => Assert.Equal("IN_PROGRESS", m.MessageAttributes["status"].StringValue));
+        }
+
+        [Fact]
+        public void ResendsTheEntitiesThatABatchReportsAsFailed()
+        {
+            var queueUrl = NewQueue();
+            var sqs = AwsClientManager.get().getAmazonSQS();
+            // SQS reports the first entry as failed, though moto took it, so "a" arrives twice.
+            ResponseEventHandler failFirst = (sender, e) =>
+            {
+                if (((WebServiceResponseEventArgs)e).Response is SendMessageBatchResponse batch)
+                {
+                    batch.Failed.Add(new BatchResultErrorEntry { Id = batch.Successful[0].Id, Code = "InternalError" });
+                    batch.Successful.RemoveAt(0);
+                }
+            };
+            sqs.AfterResponseEvent += failFirst;
+            try { SQSSender.Instance.SendEntities(queueUrl, new List<object> { "a", "b", "c" }); }
+            finally { sqs.AfterResponseEvent -= failFirst; }
+
+            Assert.Equal(new[] { "\"a\"", "\"a\"", "\"b\"", "\"c\"" }, Receive(queueUrl, 4).Select(m => m.Body).OrderBy(b => b));
         }
 
         [Fact]

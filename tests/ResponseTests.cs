@@ -30,11 +30,14 @@ namespace Utilities.Tests
         [Fact]
         public void EncryptedBodyDecryptsToTheJson()
         {
-            var response = new BaseResponse(new InvalidOperationException("boom"));
+            BaseResponse response = null;
+            try { throw new InvalidOperationException("boom"); }
+            catch (Exception e) { response = new BaseResponse(e); }
 
             var reply = Write(response, true);
 
-            Assert.StartsWith("HTTP/1.0 500 - System.InvalidOperationException: boom", reply[0]);
+            Assert.Equal("HTTP/1.0 500 - System.InvalidOperationException: boom", reply[0]);
+            Assert.Equal("Content-Type: application/json", reply[1]);
             Assert.Equal(response.ToJson(), EncryptionUtils.Decrypt(reply[4].TrimEnd()));
         }
 

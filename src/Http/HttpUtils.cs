@@ -73,20 +73,27 @@ namespace Utilities.Http
                 stream.Write(postData, 0, postData.Length);
             }
 
-            var response = request.GetResponse();
-            // Runs the shared header handling before the body is read.
-            ProgressionResponseHeadersProcessor.ProcessResponseHeaders(response);
+            WebResponse response = null;
+            try
+            {
+                response = request.GetResponse();
+                // Runs the shared header handling before the body is read.
+                ProgressionResponseHeadersProcessor.ProcessResponseHeaders(response);
 
-            var result = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                var result = new StreamReader(response.GetResponseStream()).ReadToEnd();
 
-            // The request stream is closed only after the response has been read; an exception
-            // before this point leaves both open.
-            response.Close();
+                return result;
+            }
+            finally
+            {
+                // The request stream is closed only after the response has been read, and both
+                // are closed when the request fails.
+                if (response != null)
+                    response.Close();
 
-            if (stream != null)
-                stream.Close();
-
-            return result;
+                if (stream != null)
+                    stream.Close();
+            }
         }
 
         /// <summary>
@@ -96,7 +103,8 @@ namespace Utilities.Http
         public static void TestProgressionConfig(PLConfig newConfig, string moduleName)
         {
             Uri baseUri;
-            Uri.TryCreate(newConfig.Url, UriKind.Absolute, out baseUri);
+            if (!Uri.TryCreate(newConfig.Url, UriKind.Absolute, out baseUri))
+                throw new UriFormatException("Invalid url : " + newConfig.Url);
             Uri.TryCreate(String.Format("{0}://{1}:{2}", baseUri.Scheme, baseUri.Host, baseUri.Port), UriKind.Absolute, out baseUri);
 
             // TEST User access on webAdmin
@@ -114,6 +122,8 @@ namespace Utilities.Http
             catch (Exception e)
             {
                 LOG.Error("Unable to contact progression server ...", e);
+                // An error status leaves its response in the exception; it is closed below.
+                webResponse = (e as WebException)?.Response;
             }
             finally
             {
@@ -167,10 +177,10 @@ namespace Utilities.Http
                                     }
                                 }
                             }
-                            catch (JsonReaderException e)
+                            catch (JsonException e)
                             {
-                                // Non-JSON error bodies are logged and the status code is thrown
-                                // below.
+                                // Error bodies that are not JSON of that form are logged and the
+                                // status code is thrown below.
                                 LOG.Warn("Unable to parse JSON while : " + e);
                             }                            
                         }                        

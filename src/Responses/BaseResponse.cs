@@ -54,8 +54,9 @@ namespace Utilities.Responses
         public void Write(StreamWriter outputStream, bool encrypted)
         {
             // There is no Content-Length header, so with Connection: close the body ends when the
-            // connection closes.
-            outputStream.WriteLine("HTTP/1.0 " + StatusCode + " - " + Exception);
+            // connection closes. The status line takes only the exception's first line, without
+            // its stack trace.
+            outputStream.WriteLine("HTTP/1.0 " + StatusCode + " - " + (Exception ?? "").Split('\r', '\n')[0]);
             outputStream.WriteLine("Content-Type: application/json");
             outputStream.WriteLine("Connection: close");
             outputStream.WriteLine("");

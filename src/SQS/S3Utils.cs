@@ -56,9 +56,11 @@ namespace Utilities.SQS
             var directoryTransferUtility = new TransferUtility(AwsClientManager.get().getAmazonS3());
 
             S3ObjectInfo objectInfo = S3ObjectInfo.FromS3Uri(s3Uri);
-            var stream = directoryTransferUtility.OpenStream(objectInfo.BucketName, objectInfo.ObjectKey);
-            // StreamReader defaults to UTF-8, which matches the bytes PutToS3 writes.
-            return new StreamReader(stream).ReadToEnd();
+            using (var stream = directoryTransferUtility.OpenStream(objectInfo.BucketName, objectInfo.ObjectKey))
+            {
+                // StreamReader defaults to UTF-8, which matches the bytes PutToS3 writes.
+                return new StreamReader(stream).ReadToEnd();
+            }
         }
 
         private class S3ObjectInfo

@@ -127,9 +127,12 @@ namespace Utilities.SQS
             }
             try
             {
-                // Entries that fail individually are reported in the response without throwing.
-                // Only a thrown exception leads to the fallback.
-                sqsClient.SendMessageBatch(queueUrl, messages);
+                // Entries that fail individually are reported in the response without throwing,
+                // so each of them is sent again on its own. A thrown exception leads to the fallback.
+                foreach (var failed in sqsClient.SendMessageBatch(queueUrl, messages).Failed)
+                {
+                    SendResponse(queueUrl, messages.Find(m => m.Id == failed.Id).MessageBody, new Dictionary<string, string>() { { "status", SyncStatus.IN_PROGRESS.ToString() } });
+                }
             }
             catch (Exception e)
             {
