@@ -44,19 +44,19 @@ namespace Utilities.SQS
         {
             // A null bucketName falls back to the bucket given to Initialize.
             bucketName = bucketName ?? _defaultBucketName;
-            var directoryTransferUtility = new TransferUtility(AwsClientManager.get().getAmazonS3());
+            var transferUtility = new TransferUtility(AwsClientManager.get().getAmazonS3());
 
             string s3Uri = string.Format("s3://{0}/{1}", bucketName, objectKey);
-            directoryTransferUtility.Upload(new MemoryStream(Encoding.UTF8.GetBytes(data)), bucketName, objectKey);
+            transferUtility.Upload(new MemoryStream(Encoding.UTF8.GetBytes(data)), bucketName, objectKey);
             return s3Uri;
         }
 
         public string ReadFromS3(string s3Uri)
         {
-            var directoryTransferUtility = new TransferUtility(AwsClientManager.get().getAmazonS3());
+            var transferUtility = new TransferUtility(AwsClientManager.get().getAmazonS3());
 
             S3ObjectInfo objectInfo = S3ObjectInfo.FromS3Uri(s3Uri);
-            using (var stream = directoryTransferUtility.OpenStream(objectInfo.BucketName, objectInfo.ObjectKey))
+            using (var stream = transferUtility.OpenStream(objectInfo.BucketName, objectInfo.ObjectKey))
             {
                 // StreamReader defaults to UTF-8, which matches the bytes PutToS3 writes.
                 return new StreamReader(stream).ReadToEnd();
