@@ -79,10 +79,9 @@ namespace Utilities.Jobs.State
             }
         }
 
-        private void PutAllStateInMemory(IDictionary<string, JobState> states)
+        private void PutAllStateInMemory(IDictionary<string, JobState> statesFromFile)
         {
-            // Here states is the parameter read from the file, not the field.
-            foreach (KeyValuePair<string, JobState> keyValuePair in states)
+            foreach (KeyValuePair<string, JobState> keyValuePair in statesFromFile)
             {
                 PutStateInMemory(keyValuePair.Key, keyValuePair.Value);
             }
@@ -95,8 +94,8 @@ namespace Utilities.Jobs.State
                 if (File.Exists(jobStatesFilePath))
                 {
                     string jsonStates = File.ReadAllText(jobStatesFilePath, Encoding.UTF8);
-                    IDictionary<string, JobState> states = JSonConverter.ConvertJSonToObject<IDictionary<string, JobState>>(jsonStates);
-                    PutAllStateInMemory(states);
+                    IDictionary<string, JobState> statesFromFile = JSonConverter.ConvertJSonToObject<IDictionary<string, JobState>>(jsonStates);
+                    PutAllStateInMemory(statesFromFile);
                 }
             }
             catch (Exception e)
