@@ -19,18 +19,16 @@ namespace Utilities
             // ".lnk" is appended here, so shortcutName should not include it.
             string shortcutLocation = Path.Combine(shortcutPath, shortcutName + ".lnk");
 
-            // Create the types we need by getting them from their GUIDs.
-            Type t0 = Marshal.GetTypeFromCLSID(new Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8"));
+            // Get the type of WSH's Shell object from its CLSID.
+            Type shellType = Marshal.GetTypeFromCLSID(new Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8"));
 
-            // Create an instance of WSH's Shell object.
-            object wshshell = Activator.CreateInstance(t0);
-            // The shell object is created from its CLSID and then cast to the interop interface
-            // for typed access to CreateShortcut.
-            WshShell shell = (WshShell)wshshell;
+            // Create an instance of WSH's Shell object, cast to the interop interface for typed
+            // access to CreateShortcut.
+            WshShell shell = (WshShell)Activator.CreateInstance(shellType);
 
             // CreateShortcut only builds the object in memory. Nothing reaches disk until Save
             // writes it at shortcutLocation, so set every property first.
-            IWshShortcut shortcut = (IWshShortcut)(shell.CreateShortcut(shortcutLocation));
+            IWshShortcut shortcut = (IWshShortcut)shell.CreateShortcut(shortcutLocation);
             shortcut.Description = description;
             shortcut.TargetPath = targetPath;
             shortcut.Arguments = arguments;
