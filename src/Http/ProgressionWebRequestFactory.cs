@@ -15,21 +15,21 @@ namespace Utilities.Http
             var request = (HttpWebRequest)WebRequest.Create(url);
             request.Accept = "application/json";
 
-            string userPasw;
+            string credentials;
             // Without a password the credential is the username alone, with no colon.
             if (!string.IsNullOrEmpty(password))
             {
-                userPasw = string.Format("{0}:{1}", username, password);
+                credentials = string.Format("{0}:{1}", username, password);
             }
             else
             {
-                userPasw = username;
+                credentials = username;
             }
 
             // The Basic value is the encrypted "user:password" text, not the plain pair, which is
             // why the encrypted flag header is sent.
-            var auth_param = Convert.ToBase64String(Encoding.GetEncoding("UTF-8").GetBytes(EncryptionUtils.Encrypt(userPasw)));
-            request.Headers.Add("Authorization", "Basic " + auth_param);
+            var authParam = Convert.ToBase64String(Encoding.UTF8.GetBytes(EncryptionUtils.Encrypt(credentials)));
+            request.Headers.Add("Authorization", "Basic " + authParam);
             request.Headers.Add("X-Progression-Encrypted", "true");
             if (!string.IsNullOrEmpty(passKey))
                 request.Headers.Add(ProgressionResponseHeadersProcessor.PASSKEY_HEADER, passKey);
