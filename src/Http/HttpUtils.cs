@@ -80,9 +80,7 @@ namespace Utilities.Http
                 // Runs the shared header handling before the body is read.
                 ProgressionResponseHeadersProcessor.ProcessResponseHeaders(response);
 
-                var result = new StreamReader(response.GetResponseStream()).ReadToEnd();
-
-                return result;
+                return new StreamReader(response.GetResponseStream()).ReadToEnd();
             }
             finally
             {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Amazon.SQS.Model;
-using Utilities;
 
 namespace Utilities.SQS
 {
@@ -30,7 +29,7 @@ namespace Utilities.SQS
                         {
                             attribute.DataType = "String";
                         }
-                        attribute.StringValue = extraAttributes[key];
+                        attribute.StringValue = value;
                         messageAttributes.Add(key, attribute);
                     }
                 }
