@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Reflection;
 using System.Text;
-using Utilities.Exceptions;
 using Newtonsoft.Json;
 
 namespace Utilities.Http
